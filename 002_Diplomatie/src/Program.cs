@@ -1,0 +1,23 @@
+namespace Diplomatie
+{
+    /// <summary>
+    /// The game is disposed when Run returns or throws.
+    /// </summary>
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            Game game = new Game();
+            using (game)
+            {
+                // FirstInit must run before Run, because it creates the graphics device manager
+                // and applies saved settings.
+                game.FirstInit();
+                game.Run();
+            }
+        }
+    }
+}
