@@ -117,7 +117,7 @@ namespace Diplomatie
             _Volume = content.Load<Texture2D>("HUD/volume");
             _Barre = content.Load<Texture2D>("HUD/barre");
             _Journal = content.Load<Texture2D>("HUD/journal");
-            _Help = content.Load<Texture2D>("HUD/Back/Help");
+            _Help = content.Load<Texture2D>("HUD/back/Help");
         }
 
         protected void addPicture(ContentManager content, string s)
@@ -344,7 +344,7 @@ namespace Diplomatie
                 int trackPos = _D.getTrackPos().Y;
                 if (trackPos > 0)
                 {
-                    Tracking track = _D.getAI();
+                    AI track = _D.getAI();
                     int nb = track.getPath(trackPos, pos);
                     int state = (int)(_D.getOldTime() / 300f);
                     int stateMax = 7;
@@ -369,7 +369,7 @@ namespace Diplomatie
             }
             else
             {
-                Tracking track = _D.getAI();
+                AI track = _D.getAI();
                 int nb = track.getPath(0, pos);
                 if (nb != -1) draw(_Track[0], screenPos, Color.White, _G.getZoom());
             }
