@@ -1,3 +1,4 @@
+using System.Reflection;
 using Xunit;
 
 namespace Diplomatie.Tests
@@ -9,6 +10,7 @@ namespace Diplomatie.Tests
     public class GameFixture : System.IDisposable
     {
         internal Game _G;
+        internal Data _D;
         internal int _StartPage;
 
         public GameFixture()
@@ -17,6 +19,8 @@ namespace Diplomatie.Tests
             _G.FirstInit();
             _G.RunOneFrame();
             _StartPage = _G.getMenu().getPage();
+            // Game keeps its Data private; the tests drive it as UI and Update do.
+            _D = (Data)typeof(Game).GetField("_D", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_G);
         }
 
         public void Dispose()

@@ -31,12 +31,8 @@ namespace Diplomatie
         }
         void getPath()
         {
-            _Path = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            _Path = Assembly.GetExecutingAssembly().Location;
             _Path = Path.GetDirectoryName(_Path);
-            int len = _Path.Length;
-            // CodeBase is a URI, so the directory name still begins with its scheme prefix; the
-            // first six characters are cut off to leave a plain file path.
-            _Path = _Path.Substring(6, len - 6);
         }
         /// <summary>
         /// Kind 0 names the settings file (.sav); any other kind names the map file (.map). Both
@@ -46,11 +42,11 @@ namespace Diplomatie
         {
             if (kind == 0)
             {
-                return _Path + @"\Content\" + _G.getName() + ".sav";
+                return Path.Combine(_Path, "Content", _G.getName() + ".sav");
             }
             else
             {
-                return _Path + @"\Content\" + _G.getName() + ".map";
+                return Path.Combine(_Path, "Content", _G.getName() + ".map");
             }
         }
         /// <summary>
