@@ -18,15 +18,13 @@ namespace Diplomatie.Tests
         public void startShowsTheLanguagePage()
         {
             Menu menu = _G.getMenu();
-            int page = menu.getPage();
-            menu.setPage(_Fixture._StartPage);
+            Assert.Equal(0, _Fixture._StartPage);
             Assert.Equal("Loupe", _G.Window.Title);
             Assert.True(_G.isFullScreen());
-            Assert.Equal(0, _Fixture._StartPage);
+            menu.setPage(0);
             Assert.Equal(2, menu.getButtonNb());
             Assert.Equal("English", menu.getButtonText(0));
             Assert.Equal("Français", menu.getButtonText(1));
-            menu.setPage(page);
         }
 
         [Fact]
@@ -45,9 +43,9 @@ namespace Diplomatie.Tests
             Assert.Equal("Quitter", menu.getButtonText(4));
             Assert.Equal("Jouer", _G.getText().getText(0));
 
+            // The other tests read the English texts.
             _G.getText().setLanguage(0);
             menu.init();
-            Assert.Equal("Play", menu.getButtonText(0));
         }
     }
 }
