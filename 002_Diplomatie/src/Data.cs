@@ -897,7 +897,7 @@ namespace Diplomatie
                 cursor.X += speed;
             Point newPos = getCaseFromPos(cursor);
 
-            if (!newPos.Equals(getCursorCase()))
+            if (!newPos.Equals(getCursorCase()) && getMap().inBorder(newPos))
             {
                 _OldCase = getCursorCase();
                 _OldTime = 0;
