@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -27,6 +28,7 @@ namespace Diplomatie
         protected Texture2D _Cursor;
         protected Texture2D[] _Loupe;
         protected Texture2D _Border;
+        protected Dictionary<int, Texture2D> _Borders = new Dictionary<int, Texture2D>();
         protected Texture2D _Pause;
         protected Texture2D _Top;
         protected Texture2D _Blue;
@@ -393,6 +395,10 @@ namespace Diplomatie
 
         private void setTransparence(int val)
         {
+            // One texture per shade, made once; Color clamps the shade to 0..255 anyway.
+            val = MathHelper.Clamp(val, 0, 255);
+            if (_Borders.TryGetValue(val, out _Border))
+                return;
             _Border = new Texture2D(_G.getGraphicDevice(), 68, 108);
             Color[] data = new Color[68 * 108];
             for (int x = 0; x < 68; x++)
@@ -413,6 +419,7 @@ namespace Diplomatie
             }
 
             _Border.SetData(data);
+            _Borders[val] = _Border;
         }
 
         internal void drawCursor()
@@ -512,24 +519,24 @@ namespace Diplomatie
                         int img = _D.getMap().getDeco(p);
                         setRectangle(_Deco[img], 0, 1, 1, 3);
                         Color col = new Color(68, 68, 68);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 14),
-                                            nice.Y + 1 + size * (i / 14)),
+                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
+                                            nice.Y + 1 + size * (i / 12)),
                                             col, zoom * 1.35f);
                         setRectangle(_Deco[img], 0, 2, 1, 3);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 14),
-                                            nice.Y + 17 + size * (i / 14)),
+                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
+                                            nice.Y + 17 + size * (i / 12)),
                                             col, zoom * 1.35f);
                     }
                     else // Resolved
                     {
                         int img = _D.getLostNPC(i);
                         setRectangle(_Deco[img], 0, 1, 1, 3);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 14),
-                                            nice.Y + 1 + size * (i / 14)),
+                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
+                                            nice.Y + 1 + size * (i / 12)),
                                             Color.White, zoom * 1.35f);
                         setRectangle(_Deco[img], 0, 2, 1, 3);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 14),
-                                            nice.Y + 17 + size * (i / 14)),
+                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
+                                            nice.Y + 17 + size * (i / 12)),
                                             Color.White, zoom * 1.35f);
                     }
                 }

@@ -31,7 +31,7 @@ namespace Diplomatie
             _Size = new Microsoft.Xna.Framework.Point(_G.getGameArea().Width - _G.getGameArea().X, _G.getGameArea().Height - _G.getGameArea().Y);
             Microsoft.Xna.Framework.Point size = _D.getMap().getSize();
             Vector2 caseS = _D.getCaseSize();
-            _MaxSize = new Microsoft.Xna.Framework.Point((int)(size.X * caseS.X), (int)(size.Y * caseS.X));
+            _MaxSize = new Microsoft.Xna.Framework.Point((int)(size.X * caseS.X), (int)(size.Y * caseS.Y));
         }
 
         protected void setSize(Microsoft.Xna.Framework.Point val) { _Size = val; }
@@ -103,7 +103,7 @@ namespace Diplomatie
 
             // One or two extra tiles past the screen edge, capped at the map size.
             _CaseEnd.X = (int)((_Start.X + _Size.X) / caseS.X) + 1;
-            _CaseEnd.Y = (int)((_Start.Y + _Size.Y) / caseS.X) + 2;
+            _CaseEnd.Y = (int)((_Start.Y + _Size.Y) / caseS.Y) + 2;
 
             if (_CaseEnd.X > size.X) _CaseEnd.X = size.X;
             if (_CaseEnd.Y > size.Y) _CaseEnd.Y = size.Y;
