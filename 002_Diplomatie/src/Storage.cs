@@ -60,7 +60,7 @@ namespace Diplomatie
             {
                 try
                 {
-                    FileStream FS = File.Open(Filename, FileMode.Open, FileAccess.Read);
+                    using FileStream FS = File.Open(Filename, FileMode.Open, FileAccess.Read);
                     if (kind == 0)
                     {
                         XmlSerializer XS = new XmlSerializer(typeof(SaveInfo));
@@ -71,8 +71,8 @@ namespace Diplomatie
                         XmlSerializer XS = new XmlSerializer(typeof(SaveData));
                         _Data = (SaveData)XS.Deserialize(FS);
                     }
-                    // The state is applied before the stream is closed, so an exception while
-                    // applying also leaves the stream open and returns false.
+                    // The state is applied before the stream is closed; an exception while
+                    // applying also returns false, and the stream is closed as the try ends.
                     loadData(kind);
                     FS.Close();
                     return true;
@@ -94,7 +94,7 @@ namespace Diplomatie
             string Filename = getFilename(kind);
             try
             {
-                FileStream FS = File.Create(Filename);
+                using FileStream FS = File.Create(Filename);
                 if (kind == 0)
                 {
                     XmlSerializer XS = new XmlSerializer(typeof(SaveInfo));
@@ -113,7 +113,7 @@ namespace Diplomatie
         }
         /// <summary>
         /// Each map cell is packed as ground + 10 * deco, indexed row-major by i + j * width. For
-        /// example, ground 3 with deco 5 is stored as 53. A deco of -1 stores the ground alone.
+        /// example, ground 3 with deco 5 is stored as 53, and ground 3 with deco -1 as -7.
         /// </summary>
         public virtual void saveData(int kind)
         {
@@ -138,8 +138,7 @@ namespace Diplomatie
                     int num = i + j * _D.getMap().getSize().X;
                     value = _D.getMap().getGround(pos);
                     int deco = _D.getMap().getDeco(pos);
-                    if (deco != -1)
-                        value += 10 * deco;
+                    value += 10 * deco;
                     _Data._Map[num] = value;
                 }
             }
@@ -168,9 +167,9 @@ namespace Diplomatie
                 {
                     Point pos = new Point(i, j);
                     int num = i + j * _D.getMap().getSize().X;
-                    // This reverses the packing in saveData: 53 gives deco 5 and ground 3. A cell
-                    // saved with no deco reads back as deco 0, not -1.
-                    int deco = _Data._Map[num] / 10;
+                    // This reverses the packing in saveData: 53 gives deco 5 and ground 3, -7 gives
+                    // deco -1 and ground 3.
+                    int deco = (int)System.Math.Floor(_Data._Map[num] / 10.0);
                     int gg = _Data._Map[num] - deco * 10;
                     _D.getMap().setGround(pos, gg);
                     _D.getMap().setDeco(pos, deco);
