@@ -231,13 +231,13 @@ namespace Diplomatie
         {
             _UI.checkControl();
             _Slow++;
-            // The time is advanced in seconds, taken from whole milliseconds.
-            _Time += gameTime.ElapsedGameTime.Milliseconds/1000.0f;
+            // The time is advanced in seconds.
+            _Time += (float)gameTime.ElapsedGameTime.TotalMilliseconds/1000.0f;
             if (_Text.noDialogue() && !getMenu().inPause())
             {
                 // Game logic advances only when no dialog is queued and the game isn't paused. The
                 // world updates every 10th frame; audio and lucidity update every 30th.
-                _D.addOldTime(gameTime.ElapsedGameTime.Milliseconds);
+                _D.addOldTime((float)gameTime.ElapsedGameTime.TotalMilliseconds);
                 if (_Slow % 10 == 0)
                     _D.update();
             }

@@ -109,15 +109,13 @@ namespace Diplomatie
         {
             if (!_EventDone[val])
             {
-                // The done flag is set even when the queue turns out to be full, so a once-only
-                // dialog can be lost.
-                setEventDone(val, once);
                 int i = 0;
                 while (i < 10 && _ToRead[i] != -1)
                     i++;
 
                 if (i != 10)
                 {
+                    setEventDone(val, once);
                     _ToRead[i] = val;
                     return true;
                 }
