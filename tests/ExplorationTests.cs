@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -145,6 +146,34 @@ namespace Diplomatie.Tests
             }
             Assert.Equal(new List<int> { 96 }, readDialogues());
             Assert.True(_D.getCursorCase().X < 30);
+        }
+
+        [Fact]
+        public void pushingAgainstTheBorderCostsNothing()
+        {
+            findFirstClue();
+            readDialogues();
+            _D.setCursor(new Vector2(0, _D.getCursor().Y));
+            float lucidity = _D.getLucidity();
+            for (int i = 0; i < 100; i++)
+            {
+                frame(new Point(-1, 0), 0);
+            }
+            Assert.Equal(0, _D.getCursorCase().X);
+            Assert.Equal(lucidity, _D.getLucidity());
+            Assert.Equal(new Point(0, 1), _D.getTrackPos());
+        }
+
+        [Fact]
+        public void framesReuseTheCaseBorders()
+        {
+            FieldInfo border = typeof(Graphic).GetField("_Border", BindingFlags.NonPublic | BindingFlags.Instance);
+            // Past 400 ms the old case's border has faded to its last shade.
+            _D.addOldTime(1000);
+            _G.RunOneFrame();
+            object drawn = border.GetValue(_G.getGraphic());
+            _G.RunOneFrame();
+            Assert.Same(drawn, border.GetValue(_G.getGraphic()));
         }
 
         [Fact]

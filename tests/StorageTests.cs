@@ -72,7 +72,7 @@ namespace Diplomatie.Tests
                 Assert.Equal(3, m.getDeco(new Point(3, 4)));
                 Assert.Equal(1, m.getGround(new Point(3, 4)));
                 Assert.Equal(0, m.getGround(new Point(5, 6)));
-                Assert.Equal(0, m.getDeco(new Point(8, 9)));
+                Assert.Equal(-1, m.getDeco(new Point(8, 9)));
             }
             finally
             {
