@@ -196,11 +196,11 @@ namespace Diplomatie
         public void cleanPath(Point aim, Point pos)
         {
             Point size = _D.getMap().getSize();
-            int[,] neps = new int[size.X, size.Y];
+            int[,] route = new int[size.X, size.Y];
             int i, j;
             for (i = 0; i < size.X; i++)
                 for (j = 0; j < size.Y; j++)
-                    neps[i, j] = -1;
+                    route[i, j] = -1;
 
            Point newPos = new Point(aim.X, aim.Y);
            // The step count at the target is the route length.
@@ -208,7 +208,7 @@ namespace Diplomatie
            while (newPos != pos)
            {
                int newPath = getPath(_Part, newPos);
-               neps[newPos.X, newPos.Y] = newPath;
+               route[newPos.X, newPos.Y] = newPath;
                int neighbor = -1;
                for (int k = 0; k < _D.getMap().getDirNb(); k++)
                {
@@ -223,10 +223,10 @@ namespace Diplomatie
                }
                newPos = _D.getMap().getNeighbor(newPos, neighbor);
            }
-           neps[newPos.X, newPos.Y] = getPath(_Part, newPos);
+           route[newPos.X, newPos.Y] = getPath(_Part, newPos);
            for (i = 0; i < size.X; i++)
                 for (j = 0; j < size.Y; j++)
-                    _Path[_Part, i, j] = neps[i, j];
+                    _Path[_Part, i, j] = route[i, j];
         }
     }
 }

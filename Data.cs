@@ -11,7 +11,7 @@ namespace Diplomatie
     class Data
     {
 
-        protected Diplomatie.Game _G;
+        protected Game _G;
         private Map _Map;
 
         private AI _AI;
@@ -55,7 +55,7 @@ namespace Diplomatie
 
 
 
-        public Data(Diplomatie.Game G)
+        public Data(Game G)
         {
             _G = G;
             _Random = new Random();
@@ -64,7 +64,7 @@ namespace Diplomatie
         }
 
 
-		protected virtual void init(Diplomatie.Game G)
+		protected virtual void init(Game G)
         {
             _Map = new Map(G, this);
 			_AI = new AI(G,this);
@@ -663,8 +663,8 @@ namespace Diplomatie
                     // From step 1 onwards, any case that lies on the AI path toward the next
                     // waypoint (getPath != -1) counts as reaching it, so the cursor does not need
                     // to land exactly on the waypoint case.
-                    int b = getAI().getPath(trackCase.Y + 1, cursorCase);
-                    if(b != -1 && trackCase.Y != 0)
+                    int path = getAI().getPath(trackCase.Y + 1, cursorCase);
+                    if(path != -1 && trackCase.Y != 0)
                     {
                         _DonePath += _MaxPath;
                         _OldPath = -1;
@@ -810,9 +810,9 @@ namespace Diplomatie
         internal Point getCaseFromPos(Vector2 pos)
         {
             Vector2 size = getCaseSize();
-            int pos2 = (int)((pos.Y + size.X/2) / size.X);
-            int pos1 = (int)((pos.X + size.X / 2) / size.X);
-            return new Point(pos1, pos2);
+            int y = (int)((pos.Y + size.X/2) / size.X);
+            int x = (int)((pos.X + size.X / 2) / size.X);
+            return new Point(x, y);
         }
 
 
@@ -951,10 +951,10 @@ namespace Diplomatie
             Vector2 caseSize = getCaseSize();
             Point mousePos = _G.getUI().getCursor();
             Vector2 aimPos = new Vector2(mousePos.X + _G.getWindow().getStart().X - caseSize.X / 2, mousePos.Y + _G.getWindow().getStart().Y - caseSize.X / 2);
-            Point N = getCaseFromPos(aimPos);
-            if (getMap().inBorder(N))
+            Point aimCase = getCaseFromPos(aimPos);
+            if (getMap().inBorder(aimCase))
             {
-                getAI().setPath(0, new Point(getCursorCase().X, getCursorCase().Y), N);
+                getAI().setPath(0, new Point(getCursorCase().X, getCursorCase().Y), aimCase);
             }
         }
 
@@ -1082,7 +1082,7 @@ namespace Diplomatie
         /// <summary>
         /// Clarity decays by 1.3 × _Pas on each call and is clamped at zero.
         /// </summary>
-        internal void updateLucidcity()
+        internal void updateLucidity()
         {
             _Lucidity -= 1.3f * _Pas;
             if(_Lucidity < 0)

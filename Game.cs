@@ -246,7 +246,7 @@ namespace Diplomatie
            if (_Slow % 30 == 0)
            {
                _Audio.updateSlow();
-               _D.updateLucidcity();
+               _D.updateLucidity();
            }
             base.Update(gameTime);
         }

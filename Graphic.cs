@@ -494,21 +494,21 @@ namespace Diplomatie
             draw(_Journal, new Vector2(0, 112), Color.White, 0.85f);
 
             int size = 32;
-            Point nice = new Point(70, 165);
+            Point origin = new Point(70, 165);
             float zoom = 0.35f;
             for (int i = 0; i < 96; i++)
             {
                 // draw border
                 setRectangle(_Icon, 0, 0, 8, 8);
-                draw(_Icon, new Vector2(nice.X + size * (i % 12),
-                                        nice.Y + size * (i / 12)),
+                draw(_Icon, new Vector2(origin.X + size * (i % 12),
+                                        origin.Y + size * (i / 12)),
                                         Color.White, zoom * 3);
 
                 if (!_D.isFound(i)) // No information
                 {
                     setRectangle(_Icon, 1, 0, 8, 8);
-                    draw(_Icon, new Vector2(nice.X + size * (i % 12),
-                                        nice.Y + size * (i / 12)),
+                    draw(_Icon, new Vector2(origin.X + size * (i % 12),
+                                        origin.Y + size * (i / 12)),
                                         Color.White, zoom * 2.5f);
                 }
                 else
@@ -519,24 +519,24 @@ namespace Diplomatie
                         int img = _D.getMap().getDeco(p);
                         setRectangle(_Deco[img], 0, 1, 1, 3);
                         Color col = new Color(68, 68, 68);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
-                                            nice.Y + 1 + size * (i / 12)),
+                        draw(_Deco[img], new Vector2(origin.X + size * (i % 12),
+                                            origin.Y + 1 + size * (i / 12)),
                                             col, zoom * 1.35f);
                         setRectangle(_Deco[img], 0, 2, 1, 3);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
-                                            nice.Y + 17 + size * (i / 12)),
+                        draw(_Deco[img], new Vector2(origin.X + size * (i % 12),
+                                            origin.Y + 17 + size * (i / 12)),
                                             col, zoom * 1.35f);
                     }
                     else // Resolved
                     {
                         int img = _D.getLostNPC(i);
                         setRectangle(_Deco[img], 0, 1, 1, 3);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
-                                            nice.Y + 1 + size * (i / 12)),
+                        draw(_Deco[img], new Vector2(origin.X + size * (i % 12),
+                                            origin.Y + 1 + size * (i / 12)),
                                             Color.White, zoom * 1.35f);
                         setRectangle(_Deco[img], 0, 2, 1, 3);
-                        draw(_Deco[img], new Vector2(nice.X + size * (i % 12),
-                                            nice.Y + 17 + size * (i / 12)),
+                        draw(_Deco[img], new Vector2(origin.X + size * (i % 12),
+                                            origin.Y + 17 + size * (i / 12)),
                                             Color.White, zoom * 1.35f);
                     }
                 }

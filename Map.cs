@@ -142,15 +142,15 @@ namespace Diplomatie
                         {
                             // Source cells are read column-major (i * o.y + j), whereas Storage
                             // packs them row-major.
-                            int num2 = i * o.y + j;
+                            int cell = i * o.y + j;
                             
                             int x = a * o.x + i;
                             int y = b * o.y + j;
                             Point pos = new Point(x, y);
 
 
-                            setGround(pos, o.ground[num2]);
-                            setDeco(pos, o.deco[num2]);
+                            setGround(pos, o.ground[cell]);
+                            setDeco(pos, o.deco[cell]);
                         }
                     }
                 }

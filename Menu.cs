@@ -16,7 +16,7 @@ namespace Diplomatie {
         /// <summary>
         /// Index of the button under the cursor on the current page, or -1 when none is.
         /// </summary>
-        int             _ButtonFlew;
+        int             _ButtonHovered;
         int[]           _ButtonNb;
         int[,]          _ButtonKind;
         Vector2[,]      _ButtonPos;
@@ -65,7 +65,7 @@ namespace Diplomatie {
         internal int            getButtonKind(int num) { return _ButtonKind[_Page, num]; }
         internal float          getButtonScale(int num) { return _ButtonScale[_Page, num]; }
         internal string         getButtonText(int num) { return _ButtonText[_Page, num]; }
-        internal int            getButton() { return _ButtonFlew; }
+        internal int            getButton() { return _ButtonHovered; }
 
         // SETTER
 
@@ -144,7 +144,7 @@ namespace Diplomatie {
         internal void               checkButton() {
             Point p = _G.getUI().getCursor();
             Vector2 cursor = new Vector2(p.X * _G.getScale(), p.Y * _G.getScale());
-            _ButtonFlew = -1;
+            _ButtonHovered = -1;
             // Later buttons win where rectangles overlap, because the last match is kept.
             for (int i = 0; i < _ButtonNb[_Page]; i++) {
                 Vector2 pos = getButtonPos(i);
@@ -153,7 +153,7 @@ namespace Diplomatie {
                 size = new Vector2(size.X * _G.getScale(), size.Y * _G.getScale());
                 // Edges count as inside.
                 if (cursor.X >= pos.X && cursor.Y >= pos.Y && cursor.X <= pos.X + size.X && cursor.Y <= pos.Y + size.Y) {
-                    _ButtonFlew = i;
+                    _ButtonHovered = i;
                 }
             }
         }

@@ -170,8 +170,8 @@ namespace Diplomatie
                     // This reverses the packing in saveData: 53 gives deco 5 and ground 3, -7 gives
                     // deco -1 and ground 3.
                     int deco = (int)System.Math.Floor(_Data._Map[num] / 10.0);
-                    int gg = _Data._Map[num] - deco * 10;
-                    _D.getMap().setGround(pos, gg);
+                    int ground = _Data._Map[num] - deco * 10;
+                    _D.getMap().setGround(pos, ground);
                     _D.getMap().setDeco(pos, deco);
                 }
             }

@@ -86,17 +86,17 @@ namespace Diplomatie {
         private void checkKeyPress() {
                 if (_G.getMenu().getPage() != 12) {
                     // Held keys, not new presses, so the cursor keeps moving while a key is down;
-                    // skipped on page 12, the console page.
-                    bool zz = check("Down", true, false);
-                    bool qs = check("Right", true, false);
-                    bool sq = check("Up", true, false);
-                    bool wd = check("Left", true, false);
-                   _D.moveCursor(zz, qs, sq, wd);
+                    // skipped on page 12, the journal page.
+                    bool down = check("Down", true, false);
+                    bool right = check("Right", true, false);
+                    bool up = check("Up", true, false);
+                    bool left = check("Left", true, false);
+                   _D.moveCursor(down, right, up, left);
                 }
 
                 // F1 swaps only between pages 11 and 12; on any other page it does nothing.
-                bool Console = check("F1", true, true);
-                if (Console) {
+                bool journal = check("F1", true, true);
+                if (journal) {
                     if (_G.getMenu().getPage() == 11) {
                         _G.getMenu().setPage(12);
                     } else if (_G.getMenu().getPage() == 12) {

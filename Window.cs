@@ -5,15 +5,15 @@ namespace Diplomatie
     class Window
     {
         private Vector2 _Start = new Vector2(0);
-        private Microsoft.Xna.Framework.Point _Size = new Microsoft.Xna.Framework.Point(800, 600);
-        private Microsoft.Xna.Framework.Point _CaseStart;
-        private Microsoft.Xna.Framework.Point _CaseEnd;
+        private Point _Size = new Point(800, 600);
+        private Point _CaseStart;
+        private Point _CaseEnd;
         protected Game _G;
         protected Data _D;
         /// <summary>
         /// Max size of map in pixel
         /// </summary>
-        private Microsoft.Xna.Framework.Point _MaxSize;
+        private Point _MaxSize;
 
         public Window(Game G, Data D)
         {
@@ -28,21 +28,21 @@ namespace Diplomatie
         {
             // The size is the area's extent minus its offset, so an area at X 100 with Width 1124
             // gives 1024 pixels.
-            _Size = new Microsoft.Xna.Framework.Point(_G.getGameArea().Width - _G.getGameArea().X, _G.getGameArea().Height - _G.getGameArea().Y);
-            Microsoft.Xna.Framework.Point size = _D.getMap().getSize();
+            _Size = new Point(_G.getGameArea().Width - _G.getGameArea().X, _G.getGameArea().Height - _G.getGameArea().Y);
+            Point size = _D.getMap().getSize();
             Vector2 caseS = _D.getCaseSize();
-            _MaxSize = new Microsoft.Xna.Framework.Point((int)(size.X * caseS.X), (int)(size.Y * caseS.Y));
+            _MaxSize = new Point((int)(size.X * caseS.X), (int)(size.Y * caseS.Y));
         }
 
-        protected void setSize(Microsoft.Xna.Framework.Point val) { _Size = val; }
+        protected void setSize(Point val) { _Size = val; }
 
-        internal Microsoft.Xna.Framework.Point getStartCase() { return _CaseStart; }
-        internal Microsoft.Xna.Framework.Point getEndCase() { return _CaseEnd; }
+        internal Point getStartCase() { return _CaseStart; }
+        internal Point getEndCase() { return _CaseEnd; }
 
         internal Vector2 getStart() { return _Start; }
-        internal Microsoft.Xna.Framework.Point getScreenSize() { return _Size; }
+        internal Point getScreenSize() { return _Size; }
 
-        internal void movePos(Microsoft.Xna.Framework.Point dec)
+        internal void movePos(Point dec)
         {
             _Start.X += dec.X;
             _Start.Y += dec.Y;
@@ -63,7 +63,7 @@ namespace Diplomatie
 
         private void checkBorder()
         {
-            Microsoft.Xna.Framework.Point size = _D.getMap().getSize();
+            Point size = _D.getMap().getSize();
             Vector2 caseS = _D.getCaseSize();
             if (_Start.X < 0)
                 _Start.X = 0;
@@ -97,7 +97,7 @@ namespace Diplomatie
         public void update()
         {
             Vector2 caseS = _D.getCaseSize();
-            Microsoft.Xna.Framework.Point size = _D.getMap().getSize();
+            Point size = _D.getMap().getSize();
             if (_CaseStart.X < -1) _CaseStart.X = -1;
             if (_CaseStart.Y < -1) _CaseStart.Y = -1;
 

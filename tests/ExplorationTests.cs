@@ -7,7 +7,7 @@ namespace Diplomatie.Tests
 {
     /// <summary>
     /// Plays trail 0 of the shipped level with the calls that UI and Game.Update make: the arrow
-    /// keys' moveCursor each frame, updateLucidcity every 30th frame, Space's checkDialogue.
+    /// keys' moveCursor each frame, updateLucidity every 30th frame, Space's checkDialogue.
     /// </summary>
     [Collection("Game")]
     public class ExplorationTests
@@ -33,7 +33,7 @@ namespace Diplomatie.Tests
             {
                 for (int i = 0; i < decay; i++)
                 {
-                    _D.updateLucidcity();
+                    _D.updateLucidity();
                 }
             }
         }
@@ -73,7 +73,7 @@ namespace Diplomatie.Tests
 
         /// <summary>
         /// Steps from case to case along the shown route until the trail ends; decay is the
-        /// number of updateLucidcity calls each 30th frame.
+        /// number of updateLucidity calls each 30th frame.
         /// </summary>
         private void followRoute(int decay)
         {
