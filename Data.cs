@@ -954,7 +954,7 @@ namespace Diplomatie
             Point aimCase = getCaseFromPos(aimPos);
             if (getMap().inBorder(aimCase))
             {
-                getAI().setPath(0, new Point(getCursorCase().X, getCursorCase().Y), aimCase);
+                getAI().setPath(0, getCursorCase(), aimCase);
             }
         }
 

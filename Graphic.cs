@@ -281,7 +281,6 @@ namespace Diplomatie
 
         internal virtual void drawMap()
         {
-            Map map = _D.getMap();
             Vector2 caseSize = _D.getCaseSize();
 
             Rectangle gameArea = _G.getGameArea();
@@ -463,7 +462,7 @@ namespace Diplomatie
                 draw(_Pause, new Vector2(330, 200), Color.White, 0.65f);
                 setRectangle(_Blue);
                 draw(_Blue, new Vector2(345, 215), Color.White, 0.65f);
-                string s = "" + _G.getText().getText(6);
+                string s = _G.getText().getText(6);
                 draw(s, new Vector2(360, 218), Color.White, 0.7f);
             }
 
@@ -513,7 +512,7 @@ namespace Diplomatie
                 }
                 else
                 {
-                    if (!_D.isResolved(i)) // Inde
+                    if (!_D.isResolved(i)) // Found, not resolved
                     {
                         Point p = _D.getTrack(i, 0);
                         int img = _D.getMap().getDeco(p);
@@ -560,7 +559,6 @@ namespace Diplomatie
 
         public virtual void drawBack()
         {
-            int page = _G.getMenu().getPage();
             setRectangle(_Back[0]);
             draw(_Back[0], new Vector2(0, 0), Color.White, 0.625f);
 
@@ -659,7 +657,6 @@ namespace Diplomatie
             draw(text.getText(9), new Vector2(360, 350), Color.Black, 0.7f);
 
             setRectangle(_Barre);
-            Vector2 pos = new Vector2(370, 300);
 
             draw(_Barre, new Vector2(357, 305), Color.LightGray, 0.5f);
             draw(_Barre, new Vector2(357, 385), Color.LightGray, 0.5f);
@@ -702,7 +699,6 @@ namespace Diplomatie
         private void drawButtons()
         {
             Menu menu = _G.getMenu();
-            int page = menu.getPage();
             int nb = menu.getButtonNb();
             for (int i = 0; i < nb; i++)
             {

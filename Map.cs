@@ -122,7 +122,6 @@ namespace Diplomatie
         }
         internal void load(int num)
         {
-            int game = _D.getGameKind();
             string MapName = getMapName();
 
             OMap o = _G.Content.Load<OMap>(MapName);
@@ -131,7 +130,6 @@ namespace Diplomatie
             _D.getMap().setSize(new Point(o.x * 10, o.y * 10));
             _D.reset();
 
-            Point sizemap = _D.getMap().getSize();
             for (int a = 0; a < 10; a++)
             {
                 for (int b = 0; b < 10; b++)

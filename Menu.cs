@@ -89,7 +89,7 @@ namespace Diplomatie {
             if (type == 2) { t = new Point(64, 128); }
             if (type == 3) { t = new Point(64, 256); }
             if (type == 4) { t = new Point(64, 512); }
-            return new Vector2(t.X * scale, (float)(t.Y * scale / 2));
+            return new Vector2(t.X * scale, t.Y * scale / 2);
         }
 
         public virtual void             init() {

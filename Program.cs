@@ -10,8 +10,7 @@ namespace Diplomatie
         /// </summary>
         static void Main(string[] args)
         {
-            Game game = new Game();
-            using (game)
+            using (Game game = new Game())
             {
                 // FirstInit must run before Run, because it creates the graphics device manager
                 // and applies saved settings.

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Reflection;
 using System.IO;
-using Diplomatie;
 using System.Xml.Serialization;
 
 namespace Diplomatie

@@ -73,7 +73,6 @@ namespace Diplomatie
         public void setSpeaker(int num, int value)
         {
             _Speaker[num] = value;
-            return;
         }
         public void init()
         {

@@ -78,7 +78,6 @@ namespace Diplomatie {
         }
         // CONTROL
         public virtual void     checkGamePress() {
-            Menu menu = _G.getMenu();
             Point pos = getCursor();
             if (_G.inGameArea(pos)) { checkTilePress(); }
             checkKeyPress();
@@ -118,7 +117,6 @@ namespace Diplomatie {
                 Point p = _D.getCaseFromPos(pos);
 
                 if (check("A", true, false)) { _D.getMap().setDeco(p, _D.getSelect()); }
-                bool trash = check("X", true, true);
                 // Right click cycles ground between 0 and 1; any value of 1 or more goes back to
                 // 0.
                 if (check("B", true, true)) {
